@@ -1,0 +1,12 @@
+/*
+ * Of these, only Hidden makes RulesEngine stop displaying a model.
+ */
+namespace NationalInstruments.Internal.Uixml
+{
+    public enum PropertyVisibility
+    {
+        Visible, 
+        AlwaysVisible,
+        Hidden
+    }
+}
