@@ -1,5 +1,5 @@
 /*
- * Defines load result codes, callback delegate shapes and a strategy for retrieving XML. Each
+ * Defines load result codes and a strategy for retrieving XML. Each
  * Begin method takes a callback that receives an XmlLoadResult and a data string. Bindings and
  * shared templates take no arguments, while item definitions are requested for a given collection
  * of item names. The codes are explicit, from Success at 0 to AlreadyLoaded at 4.
@@ -21,9 +21,6 @@ namespace NationalInstruments.Internal.Uixml
         //XML was already loaded
         AlreadyLoaded = 4
     }
-    public delegate void XmlRetrievedCallback(XmlLoadResult result, string data);
-    public delegate void XmlLoadedCallback(XmlLoadResult result, object state);
-    public delegate void ItemDefinitionLoadedCallback(XmlLoadResult result, ItemDefinition mergedDefinition, object state);
 
     public interface IXmlRetrievalStrategy
     {

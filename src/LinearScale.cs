@@ -1,4 +1,3 @@
-using NationalInstruments.Internal.Utilities;
 using System;
 
 namespace NationalInstruments.Internal.Uixml

@@ -114,7 +114,7 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
                 // Without format info the bound is shown with double.ToString, so an unresolved
                 // bound appears as the culture's NaN text.
                 if (FormatInfo != null)
-                    return FormatInfo.FormatValue(Minimum, displayValue: true);
+                    return FormatInfo.FormatValue(Minimum, isReadonly: true);
                 else
                     return Minimum.ToString();
             }
@@ -128,7 +128,7 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
             get
             {
                 if (FormatInfo != null)
-                    return FormatInfo.FormatValue(Maximum, displayValue: true);
+                    return FormatInfo.FormatValue(Maximum, isReadonly: true);
                 else
                     return Maximum.ToString();
             }

@@ -9,6 +9,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NationalInstruments.Internal.MAX.ObjectModel;
+using NationalInstruments.SystemApi;
 
 namespace NationalInstruments.Internal.Uixml.ObjectModel
 {
