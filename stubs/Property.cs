@@ -76,7 +76,7 @@ namespace NationalInstruments.SystemApi
         public override bool Equals(object obj)
         {
             Property other = obj as Property;
-            return _value.Equals(other != null ? other._value : obj);
+            return _value.Equals(ReferenceEquals(other, null) ? obj : other._value);
         }
 
         public override int GetHashCode()
