@@ -15,10 +15,19 @@ namespace NationalInstruments.Internal.Uixml.Tests
 {
     internal static class Uixml
     {
+        private static readonly string Root = Path.Combine(Path.GetTempPath(), "uixml-tests-" + Guid.NewGuid().ToString("N"));
+
+        static Uixml()
+        {
+            EventHandler removeFolders = (sender, e) => { if (Directory.Exists(Root)) Directory.Delete(Root, true); };
+            AppDomain.CurrentDomain.DomainUnload += removeFolders;
+            AppDomain.CurrentDomain.ProcessExit += removeFolders;
+        }
+
         // Writes each file name and content pair into a new folder and returns its path.
         public static string Folder(params string[] nameThenContent)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "uixml-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             for (int i = 0; i < nameThenContent.Length; i += 2)
             {
