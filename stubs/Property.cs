@@ -84,11 +84,6 @@ namespace NationalInstruments.SystemApi
             return _value.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return Convert.ToString(_value);
-        }
-
         private static PropertyType TypeOf(object value)
         {
             if (value is Guid)
