@@ -105,7 +105,7 @@ namespace NationalInstruments.Internal.Uixml
                     // no more room for another digit.  Rounding up at 99.95 allows us to roll
                     // over to the next unit condition (99.95 is less than 100, which will format to 100.00
                     // when rounding up to 2 decimal places.
-                    numberString = currentNum.ToString("#");
+                    numberString = currentNum.ToString("0");
                 }
                 else if (currentNum < 9.995)
                 {

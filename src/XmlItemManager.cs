@@ -817,6 +817,7 @@ namespace NationalInstruments.Internal.Uixml
                 ID = (string)tableElement.Attribute("id"),
                 ItemID = itemId ?? (string)tableElement.Attribute("itemid"),
                 Count = (AttributeTag)(int)tableElement.Attribute("count"),
+                SysExpert = sysexpert,
                 Weight = Optional<int>(tableElement.Attribute("weight"), 0),
                 Order = runningDefaultOrder,
                 Properties = ParseProperties(tableElement, sysexpert, constLookupTable, itemId)

@@ -12,9 +12,9 @@ namespace NationalInstruments.Internal.Uixml.Tests
         [Fact]
         public void GroupSplitsSubgroupsAroundATableWhoseRowsFollowTheCount()
         {
-            var bag = Uixml.Device(null, 4000, "x", 4010, 1u, 4011, "ch0", 4012, 1.5);
+            var bag = Uixml.Device("drv", 4000, "x", 4010, 1u, 4011, "ch0", 4012, 1.5);
             ItemDefinition definition;
-            var group = Uixml.Group(bag, "<item id='i'><group id='g'>" +
+            var group = Uixml.Group(bag, "<item id='i' sysexpert='drv'><group id='g'>" +
                 "<property id='a' sysattr='4000' />" +
                 "<arraytable id='t' count='4010'><property id='c1' sysattr='4011' /><property id='c2' sysattr='4012' /></arraytable>" +
                 "<property id='b' sysattr='4001' />" +
@@ -60,13 +60,13 @@ namespace NationalInstruments.Internal.Uixml.Tests
         [Fact]
         public void EachPropertyGetsTheModelOfItsRangeAndFormat()
         {
-            var bag = Uixml.Device(null, 5000, 1.5, 5001, 1536u, 5002, 2u, 5003, 5.0, 5004, 10.0,
+            var bag = Uixml.Device(null, 5000, 1.5, 5001, 1572864u, 5002, 2u, 5003, 5.0, 5004, 10.0,
                 5010, "c", 5011, "a", new AttributeTag(5011) + 1, "b", 5012, 2,
                 5020, 4u, 5021, 5u, 5040, "y", 5041, "x;y", 5042, "x y", 5050, 0, 5060, "l1\nl2");
             ItemDefinition definition;
             var properties = Uixml.Properties(Uixml.Group(bag, "<item id='i'><group id='g'>" +
                 "<property id='number' sysattr='5000'><numberformat units=' V' precision='2' /></property>" +
-                "<property id='bytes' sysattr='5001'><byteformat sourceunits='KB' /></property>" +
+                "<property id='bytes' sysattr='5001'><byteformat sourceunits='BYTES' /></property>" +
                 "<property id='mapped' sysattr='5002'><map value='2' caption='Two' /><linearscale slope='10' offset='1' /></property>" +
                 "<property id='range' sysattr='5003' writable='true'><minmaxrange min='0' maxattr='5004' /><numberformat units=' V' /></property>" +
                 "<property id='list' sysattr='5010'><arrayoptions sysattr='5011' count='5012' /><map value='b' caption='Bee' /></property>" +
@@ -86,6 +86,8 @@ namespace NationalInstruments.Internal.Uixml.Tests
             Assert.Equal("1.50 V", Value("number"));
             Assert.Equal(TemplateType.DefaultDoubleRow, ((SingleValuePropertyModel)Model("number")).Template);
             Assert.Equal("1.50MB", Value("bytes"));
+            bag.SetProperty(new AttributeTag(5001), 0u);
+            Assert.Equal("0B", Value("bytes"));
             Assert.Equal("Two", Value("mapped"));
             bag.SetProperty(new AttributeTag(5002), 3u);
             Assert.Equal("31", Value("mapped"));
