@@ -5,6 +5,7 @@
  * and succeeds on the first match.
  */
 using System;
+using System.Globalization;
 using System.Runtime.Versioning;
 
 using NationalInstruments.SystemApi;
@@ -116,12 +117,12 @@ namespace NationalInstruments.Internal.Uixml
         {
             try
             {
-                // Convert.ChangeType parses the string with the current culture, so Double and
-                // DateTime matches can depend on it, while Boolean parsing ignores case. Text that
-                // does not parse throws FormatException, which is reported as no match.
-                return ((Object)bag[sysAttr]).Equals(Convert.ChangeType(this.ExpectedValue, typeof(T)));
+                // Convert.ChangeType parses the string with the invariant culture, as the xml is
+                // written, while Boolean parsing ignores case. Text that does not parse or does not
+                // fit the type is reported as no match.
+                return ((Object)bag[sysAttr]).Equals(Convert.ChangeType(this.ExpectedValue, typeof(T), CultureInfo.InvariantCulture));
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
                 return false;
             }

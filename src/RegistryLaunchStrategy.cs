@@ -20,13 +20,16 @@ namespace NationalInstruments.Internal.Uixml
         /// <returns>Parameter value as a string, or null if it is not found</returns>
         public virtual string LookupAppParameter(string appID, string name)
         {
-            var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(RegistryPath + appID);
-            if (key != null)
+            using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var key = baseKey.OpenSubKey(RegistryPath + appID))
             {
-                object value = key.GetValue(name);
-                if (value != null)
+                if (key != null)
                 {
-                    return value.ToString();
+                    object value = key.GetValue(name);
+                    if (value != null)
+                    {
+                        return value.ToString();
+                    }
                 }
             }
             return null;

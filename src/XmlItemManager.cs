@@ -351,7 +351,7 @@ namespace NationalInstruments.Internal.Uixml
 
                         // We cached everything we could, but we may still have missing item definitions
                         // so only the definitions that are available will be merged.
-                        itemDefinitions = itemNames.Where(name => _cachedItemDefinitions.ContainsKey(name)).Select(name => _cachedItemDefinitions[name]);
+                        itemDefinitions = itemNames.Where(name => _cachedItemDefinitions.ContainsKey(name)).Select(name => _cachedItemDefinitions[name]).ToList();
                     }
 
                     if (itemDefinitions.Count() >= 1)
@@ -1974,7 +1974,7 @@ namespace NationalInstruments.Internal.Uixml
                 return defaultValue;
             }
 
-            return (T)Convert.ChangeType(xmlAttribute.Value, typeof(T), null);
+            return (T)Convert.ChangeType(xmlAttribute.Value, typeof(T), CultureInfo.InvariantCulture);
         }
     }
 }

@@ -2,6 +2,7 @@
 // from the stand-in, the manager's loads waited for, and view models built over a definition.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -102,6 +103,21 @@ namespace NationalInstruments.Internal.Uixml.Tests
         {
             definition = new XmlItemManager("myhost", null, null).ParseMergedItem(bag, itemXml);
             return new GroupViewModel(bag, definition.PropertyGroups[0], new SysApiPropertyGroupManager(bag), null);
+        }
+
+        // Runs the action with the thread's culture set to the named one, then puts the old one back.
+        public static void InCulture(string name, Action action)
+        {
+            CultureInfo old = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = old;
+            }
         }
 
         public static Dictionary<string, PropertyViewModel> Properties(GroupViewModel group)

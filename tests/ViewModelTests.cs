@@ -128,6 +128,25 @@ namespace NationalInstruments.Internal.Uixml.Tests
             Assert.Equal("None", ((SingleValuePropertyModel)Model("always")).PlaceHolderText);
             Assert.Equal(UixmlStringLibrary.PropertyUnknown, ((SingleValuePropertyModel)Model("unknown")).PlaceHolderText);
             Assert.Equal(TemplateType.MultilineRow, ((SingleValuePropertyModel)Model("multi")).Template);
+
+            // Decimals in the xml read the same where the culture's decimal separator is a comma.
+            bag.SetProperty(new AttributeTag(5071), 4.0);
+            Uixml.InCulture("de-DE", () =>
+            {
+                var decimals = Uixml.Properties(Uixml.Group(bag, "<item id='i'><group id='g'>" +
+                    "<property id='mapped' sysattr='5000'><map value='1.5' caption='Half' /></property>" +
+                    "<property id='scaled' sysattr='5071'><linearscale slope='0.5' /></property>" +
+                    "<property id='undefined' sysattr='5000' undefinedif='1.5' />" +
+                    "<property id='fixed' sysattr='5070' type='double' writable='true'><constoptions><option value='0.5' /></constoptions></property>" +
+                    "</group></item>", out definition));
+                Assert.Equal("Half", ((SingleValuePropertyModel)decimals["mapped"].Model).Value);
+                Assert.Equal("2", ((SingleValuePropertyModel)decimals["scaled"].Model).Value);
+                Assert.Null(((SingleValuePropertyModel)decimals["undefined"].Model).Value);
+                var fixedDouble = (ChoicePropertyModel)decimals["fixed"].Model;
+                fixedDouble.SelectedOption = fixedDouble.ChoiceOptions[0];
+                Assert.Equal(0.5, bag[new AttributeTag(5070)].Value);
+                Assert.Equal("0.5", fixedDouble.SelectedOption.Value);
+            });
         }
 
         [Fact]

@@ -9,6 +9,7 @@
  */
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Collections.Generic;
 using NationalInstruments.Internal.MAX.ObjectModel;
 using NationalInstruments.SystemApi;
@@ -317,7 +318,7 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
                 // UndefinedIf is converted to the value's runtime type and compared. For example,
                 // if UndefinedIf holds the string "0" and the value is an int 0, ChangeType gives
                 // 0 and CompareTo returns 0, so the value is undefined.
-                return ((IComparable)Convert.ChangeType(PropertyDefinition.UndefinedIf, value.GetType(), null))
+                return ((IComparable)Convert.ChangeType(PropertyDefinition.UndefinedIf, value.GetType(), CultureInfo.InvariantCulture))
                     .CompareTo(value) == 0;
             }
             catch (FormatException)

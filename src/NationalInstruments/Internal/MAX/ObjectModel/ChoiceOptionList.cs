@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace NationalInstruments.Internal.MAX.ObjectModel
 {
@@ -26,7 +27,7 @@ namespace NationalInstruments.Internal.MAX.ObjectModel
 			{
 				try
 				{
-					if (value.Equals(Convert.ChangeType(option.Value, value.GetType())))
+					if (value.Equals(Convert.ChangeType(option.Value, value.GetType(), CultureInfo.InvariantCulture)))
 						return option;
 				}
 				catch (FormatException)

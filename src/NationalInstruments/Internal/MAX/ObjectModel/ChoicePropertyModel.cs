@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 
 using NationalInstruments.SystemApi;
 
@@ -137,7 +138,7 @@ namespace NationalInstruments.Internal.MAX.ObjectModel
 			}
 			set
 			{
-				Value = ConvertToType(value.Value, ExpectedChoiceType);
+				Value = ConvertToType(value.Value, ExpectedChoiceType, CultureInfo.InvariantCulture);
 			}
 		}
 

@@ -155,23 +155,24 @@ namespace NationalInstruments.Internal.MAX.ObjectModel
 		/// </summary>
 		/// <param name="value">The value to convert.</param>
 		/// <param name="type">The attribute type.</param>
+		/// <param name="provider">The culture text is read in; null for the current one.</param>
 		/// <returns>The converted value.</returns>
-		protected static object ConvertToType(object value, PropertyType type)
+		protected static object ConvertToType(object value, PropertyType type, IFormatProvider provider = null)
 		{
 			switch (type)
 			{
 				case PropertyType.Bool:
-					return Convert.ToBoolean(value);
+					return Convert.ToBoolean(value, provider);
 				case PropertyType.Int32:
-					return Convert.ToInt32(value);
+					return Convert.ToInt32(value, provider);
 				case PropertyType.UInt32:
-					return Convert.ToUInt32(value);
+					return Convert.ToUInt32(value, provider);
 				case PropertyType.Double:
-					return Convert.ToDouble(value);
+					return Convert.ToDouble(value, provider);
 				case PropertyType.Guid:
 					return value is Guid ? value : new Guid(Convert.ToString(value));
 				case PropertyType.Timestamp:
-					return Convert.ToDateTime(value);
+					return Convert.ToDateTime(value, provider);
 				default:
 					return Convert.ToString(value);
 			}
