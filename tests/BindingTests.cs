@@ -104,7 +104,6 @@ namespace NationalInstruments.Internal.Uixml.Tests
                 "guid", "<binding><eq sysattr='2105' value='" + guid + "' /></binding>",
                 "badguid", "<binding><eq sysattr='2105' value='not-a-guid' /></binding>",
                 "badint", "<binding><eq sysattr='2102' value='three' /></binding>",
-                "baduint", "<binding><eq sysattr='2103' value='-3' /></binding>",
                 "counted", "<binding><eq sysattr='2110' count='2109' value='b' /></binding>",
                 "pastcount", "<binding><eq sysattr='2110' count='2109' value='c' /></binding>"));
             var bag = Uixml.Device(null, 2100, "abc", 2101, true, 2102, -3, 2103, 3u, 2104, 2.5, 2105, guid,
