@@ -21,17 +21,17 @@ namespace NationalInstruments.Internal.Media
     {
         public static string GetDeviceImageId(PropertyBag bag)
         {
-            string s;
+            string imageId;
             // Bag values are boxed, and unboxing needs the exact type, hence the uint cast and 0U
             // default. A missing attribute becomes bus type 0.
             AttrBusType busType = (AttrBusType) (uint) bag.GetPropertyOrDefault(AttributeTag.ConnectsToBusType, 0U);
             AttrBusType provides = (AttrBusType) (uint) bag.GetPropertyOrDefault(AttributeTag.ProvidesBusType, 0U);
             // True only when the attribute exists and equals 1.
-            bool flag = bag.ContainsProperty(AttributeTag.ProvidesSyncType) && ((uint) bag[AttributeTag.ProvidesSyncType] == 1);
+            bool providesSync = bag.ContainsProperty(AttributeTag.ProvidesSyncType) && ((uint) bag[AttributeTag.ProvidesSyncType] == 1);
             // A missing slot number becomes -1, so the PXI check further down treats it as having
             // no slot.
-            int propertyOrDefault = (int) bag.GetPropertyOrDefault(AttributeTag.SlotNumber, -1);
-            string str2 = (string) bag.GetPropertyOrDefault(AttributeTag.SystemDeviceClass, string.Empty);
+            int slotNumber = (int) bag.GetPropertyOrDefault(AttributeTag.SlotNumber, -1);
+            string deviceClass = (string) bag.GetPropertyOrDefault(AttributeTag.SystemDeviceClass, string.Empty);
 
             //Determine system devices first (they can have other features)
             if (bag.BagHasService(ServiceType.SystemServices))
@@ -39,23 +39,23 @@ namespace NationalInstruments.Internal.Media
                 //cRIO controllers are everywhere
                 if (busType == AttrBusType.cRIO)
                 {
-                    s = "cRIOController";
+                    imageId = "cRIOController";
                 }
                 //But PXI controllers are the only kind on PXI bus
                 else if (busType == AttrBusType.PXI)
                 {
-                    s = "PXIController";
+                    imageId = "PXIController";
                 }
                 else
                 {
                     // A system on any other bus is "VirtualBench" only when the device class
                     // matches exactly, otherwise "System".
-                    s = (str2 == "VirtualBench") ? "VirtualBench" : "System";
+                    imageId = (deviceClass == "VirtualBench") ? "VirtualBench" : "System";
                 }
             }
             else if(bag.BagHasService(ServiceType.FPGA))
             {
-                s = "FPGA";
+                imageId = "FPGA";
             }
             else if (provides == AttrBusType.cDAQ)
             {
@@ -67,107 +67,107 @@ namespace NationalInstruments.Internal.Media
                     // Check that we don't have a 9191
                    if (busType == AttrBusType.Network)
                    {
-                       s = "cDAQ9191";
+                       imageId = "cDAQ9191";
                    }
                    else 
                    {
-                       s = "cDAQSingle";
+                       imageId = "cDAQSingle";
                    }
                 }
                 else
                 {
-                    s = "cDAQChassis";
+                    imageId = "cDAQChassis";
                 }
             }
             else if (provides == AttrBusType.BlockAndCard && (bool)bag.GetPropertyOrDefault(AttributeTag.ItemIsChassis, false))
             {
-                s = "SwitchBlockChassis";
+                imageId = "SwitchBlockChassis";
             }
             else if(provides == AttrBusType.cRIO)
             {
-                s = "cRIOBackplane";
+                imageId = "cRIOBackplane";
             }
             else if ((provides == AttrBusType.PXI) && (bool)bag.GetPropertyOrDefault(AttributeTag.ItemIsChassis, false))
             {
-                s = "PXIChassis";
+                imageId = "PXIChassis";
             }
             else if (provides == AttrBusType.GPIB)
             {
-                s = "GPIB";
+                imageId = "GPIB";
             }
             else if (provides == AttrBusType.CAN)
             {
-                s = "Serial";
+                imageId = "Serial";
             }
-            else if(flag)
+            else if(providesSync)
             {
                 // Checked after all provided-bus branches, so a device that provides GPIB and also
                 // has the sync flag still gets "GPIB".
-                s = "RTSICable";
+                imageId = "RTSICable";
             }
             else if (busType == AttrBusType.PXI)
             {
                 string modelName = (string)bag.GetPropertyOrDefault(AttributeTag.ModelName, string.Empty);
                 // For example, slot 3 gives "PXI". A missing slot (-1) gives "PXI" only if the
                 // model name contains "PXI", otherwise "PCI".
-                s = (propertyOrDefault > 0) || modelName.Contains("PXI") ? "PXI" : "PCI";
+                imageId = (slotNumber > 0) || modelName.Contains("PXI") ? "PXI" : "PCI";
             }
             else if (busType == AttrBusType. USB)
             {
                 string modelName = (string)bag.GetPropertyOrDefault(AttributeTag.ModelName, string.Empty);
                 if (modelName.Contains("myDAQ"))
                 {
-                    s = "myDAQ";
+                    imageId = "myDAQ";
                 }
-                else if (str2== "VirtualBench")
+                else if (deviceClass== "VirtualBench")
                 {
-                    s = "VirtualBenchUSB";
+                    imageId = "VirtualBenchUSB";
                 }
                 else
                 {
-                    s = "USB";
+                    imageId = "USB";
                 }
             }
             else if (busType == AttrBusType.Network)
             {
-                s = (str2 == "VirtualBench") ? "VirtualBenchWLS" : "Network";
+                imageId = (deviceClass == "VirtualBench") ? "VirtualBenchWLS" : "Network";
             }
             else if (busType == AttrBusType.Serial)
             {
-                string str4 = (string)bag.GetPropertyOrDefault(AttributeTag.SerialPortBinding, string.Empty);
+                string portBinding = (string)bag.GetPropertyOrDefault(AttributeTag.SerialPortBinding, string.Empty);
                 // A binding starting with "LPT" gives "Parallel"; an empty or missing binding
                 // gives "Serial".
-                s = (!string.IsNullOrEmpty(str4) && str4.StartsWith("LPT")) ? "Parallel" : "Serial";
+                imageId = (!string.IsNullOrEmpty(portBinding) && portBinding.StartsWith("LPT")) ? "Parallel" : "Serial";
             }
             else if ((busType == AttrBusType.cRIO) || (busType == AttrBusType.cDAQ))
             {
                 // Reached only without system services, since a system on a cRIO bus was already
                 // handled above.
-                s = "cSeries";
+                imageId = "cSeries";
             }
             else if ((busType == AttrBusType.BlockAndCard) || (busType == AttrBusType.SwitchModuleCarrier))
             {
-                s = "SwitchBlockCard";
+                imageId = "SwitchBlockCard";
             }
             else if (busType == AttrBusType.GPIB)
             {
-                s = "GPIBDevice";
+                imageId = "GPIBDevice";
             }
             else if (busType == AttrBusType.Firewire)
             {
-                s = "Firewire";
+                imageId = "Firewire";
             }
             else if (busType == AttrBusType.FlexRIO)
             {
-                s = "FlexRIOModule";
+                imageId = "FlexRIOModule";
             }
             else
             {
                 // Used when no bus or service matched.
-                s = (bool)bag.GetPropertyOrDefault(AttributeTag.IsProductNI, false) ? "NIDevice" : "UnknownDevice";
+                imageId = (bool)bag.GetPropertyOrDefault(AttributeTag.IsProductNI, false) ? "NIDevice" : "UnknownDevice";
             }
 
-            return s;
+            return imageId;
         }
 
         /// <summary>
