@@ -88,7 +88,7 @@ namespace NationalInstruments.Internal.Uixml
 
                     // A negative value could not be told apart from the -1 that marks a missing
                     // component, so it is rejected.
-                    if ((int)_version[i] < 0)
+                    if (_version[i] < 0)
                     {
                         throw new ArgumentOutOfRangeException("version", "Invalid version range.");
                     }
@@ -126,7 +126,7 @@ namespace NationalInstruments.Internal.Uixml
         /// </summary>
         public int Major
         {
-            get { return _version[0]; }
+            get { return _version[(int)ComponentVersionLevel.Major]; }
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace NationalInstruments.Internal.Uixml
         /// </summary>
         public int Minor
         {
-            get { return _version[1]; }
+            get { return _version[(int)ComponentVersionLevel.Minor]; }
         }
                        
         /// <summary>
@@ -142,7 +142,7 @@ namespace NationalInstruments.Internal.Uixml
         /// </summary>
         public int Update
         {
-            get { return _version[2]; }
+            get { return _version[(int)ComponentVersionLevel.Update]; }
         }
 
         /// <summary>
@@ -289,9 +289,9 @@ namespace NationalInstruments.Internal.Uixml
             // instance gives -1. Equal versions always hash equally; versions that differ only
             // above the masked bits share a hash, such as minor 1 and minor 257.
             return (0 |
-                ((int)Major & 0xFFFF) << 16 |
-                ((int)Minor & 0xFF) << 8 |
-                ((int)Update & 0xFF));
+                (Major & 0xFFFF) << 16 |
+                (Minor & 0xFF) << 8 |
+                (Update & 0xFF));
         }
 
         /// <summary>
