@@ -585,14 +585,14 @@ namespace NationalInstruments.Internal.Uixml
             {
                 return new AndElement
                 {
-                    Children = SupportedBindingElements(logicElement).Cast<XElement>().Select(e => ParseLogicElement(e)).ToList()
+                    Children = SupportedBindingElements(logicElement).Select(e => ParseLogicElement(e)).ToList()
                 };
             }
             else if (ElementMatchesBindingName(logicElement, "or"))
             {
                 return new OrElement
                 {
-                    Children = SupportedBindingElements(logicElement).Cast<XElement>().Select(e => ParseLogicElement(e)).ToList()
+                    Children = SupportedBindingElements(logicElement).Select(e => ParseLogicElement(e)).ToList()
                 };
             }
             else if (ElementMatchesBindingName(logicElement, "not"))

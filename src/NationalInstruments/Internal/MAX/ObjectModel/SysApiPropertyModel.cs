@@ -53,7 +53,7 @@ namespace NationalInstruments.Internal.MAX.ObjectModel
 			{
 				// Returns a fresh empty array on every call, so by default
 				// AddPropertiesToModel(model) registers nothing.
-				return new AttributeTag[0]{};
+				return new AttributeTag[0];
 			}
 		}
 	}
