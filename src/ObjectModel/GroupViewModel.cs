@@ -58,29 +58,29 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
             // one.
             SubgroupViewModel lastSubGroup = null;
 
-            foreach (var ContentDefinition in _groupDefinition.Contents)
+            foreach (var contentDefinition in _groupDefinition.Contents)
             {
-                if (ContentDefinition is PropertyDefinition)
+                if (contentDefinition is PropertyDefinition)
                 {
                     // Check if we need to create a group in which to put our PropertyViewModel
                     if (lastSubGroup == null)
                         lastSubGroup = AddSubgroup();
 
-                    // Create a model only if something tags ContentDefinition as a PropertyDefinition
-                    var propertyDefinition = (PropertyDefinition)ContentDefinition;
+                    // Create a model only if something tags contentDefinition as a PropertyDefinition
+                    var propertyDefinition = (PropertyDefinition)contentDefinition;
                     // Each plain property gets a single-model view model, with the custom factory
                     // available for properties the framework cannot build itself.
                     var viewModel = new PropertyViewModel(bag, propertyDefinition, manager, customModelFactory);
                     lastSubGroup.AddPropertyViewModel(viewModel);
                 }
-                else if (ContentDefinition is TableDefinition)
+                else if (contentDefinition is TableDefinition)
                 {
                     // Tables are always in their own group
                     // First, create a new subgroup for other content to go into
                     var preTableSubgroup = AddSubgroup();
 
                     // Second, create the table content
-                    var tableDef = (TableDefinition)ContentDefinition;
+                    var tableDef = (TableDefinition)contentDefinition;
 
                     // The count attribute sizes the table. With AttributeTag.None no columns are
                     // built and the new subgroup stays empty. Because lastSubGroup is then not

@@ -54,12 +54,12 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
         /// <summary>
         /// Ensures that the count of the models is meeting the count tag value.
         /// </summary>
-        /// <returns>True if we had to add our first model.</returns>
+        /// <returns>True if the list went from empty to non-empty or back.</returns>
         private bool ResizeModelList()
         {
             var oldCount = _models.Count;
             var newCount = DetermineCount(_bag, _countTag);
-            var addedFirstModel = false;
+            var emptinessChanged = false;
 
             // Shrinking removes from the end, so the surviving indexes keep their models; for
             // example going from 3 to 1 cleans up and removes indexes 2 and then 1.
@@ -72,9 +72,7 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
                     _models.RemoveAt(i);
                 }
 
-                // Going down to zero also returns true, so the flag really signals that the list
-                // switched between empty and non-empty.
-                addedFirstModel = newCount == 0;
+                emptinessChanged = newCount == 0;
             }
             else if (newCount > oldCount)
             {
@@ -96,9 +94,9 @@ namespace NationalInstruments.Internal.Uixml.ObjectModel
                     }
                 }
 
-                addedFirstModel = oldCount == 0;
+                emptinessChanged = oldCount == 0;
             }
-            return addedFirstModel;
+            return emptinessChanged;
         }
 
         protected override void Cleanup()
